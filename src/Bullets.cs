@@ -89,6 +89,7 @@ public class Bullets : MonoBehaviour {
                         {
                           c.gameObject.GetComponentInParent<BehaviorDesigner.Runtime.Tactical.idleHuntMonsterController>().Damage(
                                   attrib.currAttack*damagepow);
+                          c.gameObject.GetComponentInParent<BehaviorDesigner.Runtime.Tactical.idleHuntMonsterController>().spawnTxtEffect(attrib.currAttack*damagepow, damagepow);
                         }
 
                         transform.SetParent(null);
@@ -143,6 +144,7 @@ public class Bullets : MonoBehaviour {
         //计算出发射到目标点的时间  = 距离/速度
         float overTime = Vector3.Distance(transform.position, targetPos) / speed;
         attrib.currAttack = attack;
+        target = targetPos;
         //假设归宿的时间为 b 则竖直方向上升时间为 a=b/2
         float halfTime = overTime / 2;
 
@@ -188,8 +190,7 @@ public class Bullets : MonoBehaviour {
     {
         if (!isHited && !isHitGround && !isPitched)
         {
-            // Checks the public target field, which startSpearFly never sets; the caller must
-            // assign it.
+            // target is the aim point that startSpearFly keeps.
             if (Vector3.Distance(transform.position, target) < 0.1f)//到达目标之后不再执行
             {
                 return;

@@ -73,11 +73,9 @@ namespace BehaviorDesigner.Runtime.Tactical
         {
             currentHealth = startHealth;
             oriScale = this.transform.localScale;
-            // Reads the serialized navMeshAgent before GetComponent replaces it, so that field
-            // must be assigned in the inspector or this throws.
+            navMeshAgent = GetComponent<UnityEngine.AI.NavMeshAgent>();
             oriSpeed = navMeshAgent.speed;
 
-            navMeshAgent = GetComponent<UnityEngine.AI.NavMeshAgent>();
             animator = GetComponent<Animator>();
 
             _propBlock = new MaterialPropertyBlock();
@@ -318,10 +316,8 @@ namespace BehaviorDesigner.Runtime.Tactical
         {
             if (c.tag == "wallBrick")
             {                
-                // The wall's isEnableDizzy flag has no effect; every wallBrick stuns the monster.
-                if (c.gameObject.GetComponent<drawDenfenseWallController>().isEnableDizzy) {}
-
-                if (!isDizzy) {
+                // Only a brick with isEnableDizzy stuns; every wallBrick breaks.
+                if (c.gameObject.GetComponent<drawDenfenseWallController>().isEnableDizzy && !isDizzy) {
                     dizzyStart();
                     // Pushes the monster back away from the brick by three quarters of its
                     // collider depth so it does not stay inside the wall.
@@ -492,14 +488,13 @@ namespace BehaviorDesigner.Runtime.Tactical
 
             Transform estar = null;
 
-            // Values above 1 show the critical text; 1 or less shows the normal one, which still
-            // takes the critical prefab's rotation.
+            // Values above 1 show the critical text; 1 or less shows the normal one.
             if (isHead > 1)
             {
                 estar = PoolBoss.Spawn(idleHeroGameManager.Instance.monsterDmgCriticalTxtEffect, spawnPos, idleHeroGameManager.Instance.monsterDmgCriticalTxtEffect.rotation);
             }
             else {
-                estar = PoolBoss.Spawn(idleHeroGameManager.Instance.monsterDmgNormalTxtEffect, spawnPos, idleHeroGameManager.Instance.monsterDmgCriticalTxtEffect.rotation);
+                estar = PoolBoss.Spawn(idleHeroGameManager.Instance.monsterDmgNormalTxtEffect, spawnPos, idleHeroGameManager.Instance.monsterDmgNormalTxtEffect.rotation);
             }
 
             estar.position = spawnPos;
@@ -538,6 +533,21 @@ namespace BehaviorDesigner.Runtime.Tactical
 
             navMeshAgent.acceleration = 1000;
 
+            // Coins are added before judgeAllMonsterDeath, so the win screen that the last death
+            // opens counts them.
+            if (isBoss)
+            {
+                PoolBoss.Spawn(idleHeroGameManager.Instance.boosCrownEffectPrefab.transform, boosCrown.transform.position, boosCrown.transform.rotation);
+                boosCrown.SetActive(false);
+                bossEffect.SetActive(false);
+
+                // Bosses pay double coins.
+                idleHeroGameManager.Instance.currLevelMonsterCoin += coinWorth * 2;
+            }
+            else {
+                idleHeroGameManager.Instance.currLevelMonsterCoin += coinWorth;
+            }
+
             // Removed before judgeAllMonsterDeath so this monster no longer counts as alive.
             if (idleHeroGameManager.Instance.currMonsterList.Contains(this))
             {
@@ -564,19 +574,6 @@ namespace BehaviorDesigner.Runtime.Tactical
                     idleHeroGameManager.Instance.showLevelResult(true);
                 }
 
-            }
-
-            if (isBoss)
-            {
-                PoolBoss.Spawn(idleHeroGameManager.Instance.boosCrownEffectPrefab.transform, boosCrown.transform.position, boosCrown.transform.rotation);
-                boosCrown.SetActive(false);
-                bossEffect.SetActive(false);
-
-                // Bosses pay double coins.
-                idleHeroGameManager.Instance.currLevelMonsterCoin += coinWorth * 2;
-            }
-            else {
-                idleHeroGameManager.Instance.currLevelMonsterCoin += coinWorth;
             }
 
             PoolBoss.Spawn(idleHeroGameManager.Instance.rabbitConinBlastPrefab.transform, transform.position, idleHeroGameManager.Instance.rabbitConinBlastPrefab.transform.rotation);
