@@ -102,10 +102,11 @@ public class GameScene
         part.AddComponent<BoxCollider>().size = size;
     }
 
-    static Transform textEffect(string name)
+    static Transform textEffect(string name, float tilt)
     {
         GameObject t = prefab(name);
         t.AddComponent<TextMeshPro>();
+        t.transform.localEulerAngles = new Vector3(0, 0, tilt);
         return t.transform;
     }
 
@@ -225,8 +226,8 @@ public class GameScene
         manager.wallCrashEffectPrefab = prefab("wallCrashEffect");
         manager.boosCrownEffectPrefab = prefab("boosCrownEffect");
         manager.rabbitConinBlastPrefab = prefab("rabbitConinBlast");
-        manager.monsterDmgCriticalTxtEffect = textEffect("monsterDmgCriticalTxt");
-        manager.monsterDmgNormalTxtEffect = textEffect("monsterDmgNormalTxt");
+        manager.monsterDmgCriticalTxtEffect = textEffect("monsterDmgCriticalTxt", 15);
+        manager.monsterDmgNormalTxtEffect = textEffect("monsterDmgNormalTxt", 0);
 
         root.SetActive(true);
         scene.manager = manager;

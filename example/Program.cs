@@ -55,6 +55,7 @@ bool play()
     Console.WriteLine("play " + data.gameLevel + "-" + data.gameSubLevel + ": heroes " + text(ui.gamestateGrp, "heroNumTxtGrp/heroNum") +
                       ", music " + (game.bgmController.isPlaying ? "on" : "off"));
     int vibrations = Engine.vibrations;
+    float throwDamage = 0;
     bool tutorial = data.gameLevel == 1 && data.gameSubLevel == 1 && !game.isTutorialFinished(0);
     for (int i = 0; i < 9000 && !ui.resultMenu.activeSelf; i++)
     {
@@ -69,6 +70,11 @@ bool play()
             Console.WriteLine("  fury: the heroes throw every " + game.currHero.repeatAttackDelay + " s");
         }
         Engine.step(frame);
+        if (throwDamage == 0 && game.spearList.Count > 0)
+        {
+            throwDamage = game.spearList[0].GetComponent<Bullets>().attrib.currAttack;
+            Console.WriteLine("  first throw: " + game.spearList[0].gameObject.name + " for " + throwDamage + " damage");
+        }
         if (tutorial && ui.gamestateGrp.transform.Find("goodJobInfor").gameObject.activeSelf)
         {
             tutorial = false;

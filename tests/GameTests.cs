@@ -76,11 +76,11 @@ public class GameTests
     [Fact]
     public void J1_mainMenuShowsLevelCoinsAndUpgrades()
     {
+        Assert.Equal("关卡 1-1", text(ui.mainMunGrp, "playButtonBg/playButton/LvelNum"));
+        Assert.Equal("0", text(ui.canvasGrp, "coinTxtGrp/moneyNum"));
         data.gameMoney = 70;
         data.heroLevel = 2;
-        ui.showMainMenu();
-        Assert.Equal("关卡 1-1", text(ui.mainMunGrp, "playButtonBg/playButton/LvelNum"));
-        Assert.Equal("70", text(ui.canvasGrp, "coinTxtGrp/moneyNum"));
+        ui.refreshGameStatusUI();
         Assert.Equal("2.级.", text(ui.mainMunGrp, "updateHeroButton/levelNum"));
         Assert.Equal("50", text(ui.mainMunGrp, "updateInkWallrButton/moneyNum"));
         Assert.Equal("100", text(ui.mainMunGrp, "updateHeroButton/moneyNum"));
@@ -321,7 +321,9 @@ public class GameTests
     {
         playAt(1, 2);
         runUntil(() => Object.FindObjectsOfType<TextMeshPro>().Length > 0);
-        Assert.Equal("10.20", Object.FindObjectsOfType<TextMeshPro>()[0].text);
+        TextMeshPro number = Object.FindObjectsOfType<TextMeshPro>()[0];
+        Assert.Equal("10.20", number.text);
+        Assert.Equal(game.monsterDmgNormalTxtEffect.rotation, number.transform.rotation);
         ui.showScrach();
         Assert.True(ui.scratchEffect.activeSelf);
         ui.showMoneyEffect(true);
@@ -408,15 +410,19 @@ public class GameTests
     }
 
     [Fact]
-    public void theLoseScreenShowsOnceWhenHeroesDieTogether()
+    public void theLoseScreenShowsOnceAndEndsRageWhenHeroesDieTogether()
     {
         playAt(1, 2);
         Engine.step(frame);
+        game.currentFuryValue = game.baseFuryMaxValue;
+        ui.clickFuryBtn();
+        Engine.androidCalls.Clear();
         game.currHeroList[1].Damage(1000);
         game.currHeroList[0].Damage(1000);
         run(2);
         Assert.True(find(ui.resultMenu, "looseGrp").activeSelf);
         Assert.Single(Engine.androidCalls);
+        Assert.False(game.isFuryStart);
     }
 
     [Fact]
