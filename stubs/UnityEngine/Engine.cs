@@ -125,7 +125,7 @@ namespace UnityEngine
         }
 
         // Like Unity's SendMessage: the method, by name, on every MonoBehaviour of the object.
-        public static void sendMessage(GameObject go, string method, object arg)
+        internal static void sendMessage(GameObject go, string method, object arg)
         {
             foreach (Component c in go.components.ToArray())
             {
