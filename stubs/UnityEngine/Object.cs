@@ -14,14 +14,11 @@ namespace UnityEngine
 
         public static void Destroy(Object obj)
         {
+            // the game destroys components only
             if (obj is Component c)
             {
                 c.gameObject.components.Remove(c);
                 Engine.all.Remove(c);
-            }
-            else if (obj is GameObject go)
-            {
-                go.SetActive(false);
             }
         }
 
