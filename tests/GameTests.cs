@@ -179,12 +179,38 @@ public class GameTests
         game.baseHeroAttack = 0;
         game.heroMaxLifeNum = 30;
         playAt(1, 2);
+        Engine.step(frame);
+        idleHuntHeroController[] heroes = game.currHeroList.ToArray();
+        idleHuntHeroController dead = null;
+        runUntil(() => (dead = Array.Find(heroes, h => h.attrib.currLife == 0)) != null);
+        // a dead hero throws no more during its death delay
+        for (int i = 0; i < 60; i++)
+        {
+            Engine.step(frame);
+            Assert.NotNull(game.currAttackMonster);
+            Assert.False(dead.heroAnimatior.GetBool("attackThrow"));
+        }
         runUntil(() => ui.resultMenu.activeSelf);
         Assert.True(find(ui.resultMenu, "looseGrp").activeSelf);
         Assert.False(find(ui.resultMenu, "winGrp").activeSelf);
         Assert.Empty(game.currHeroList);
         Assert.Same(game.heroDeathEffect, game.soundEffectController.clip);
         Assert.True(game.soundEffectController.isPlaying);
+    }
+
+    [Fact]
+    public void aDeadMonsterHitsNoMoreDuringItsDeathDelay()
+    {
+        game.baseHeroAttack = 0;
+        playAt(1, 2);
+        idleHuntMonsterController monster = null;
+        runUntil(() => (monster = game.currMonsterList.Find(m => m.animator.GetBool("isAttacking"))) != null);
+        foreach (idleHuntMonsterController other in game.currMonsterList.ToArray()) if (other != monster) other.gameObject.SetActive(false);
+        idleHuntHeroController hero = monster.currAtkHero.GetComponent<idleHuntHeroController>();
+        monster.Damage(1000);
+        float life = hero.attrib.currLife;
+        run(1.4f);
+        Assert.Equal(life, hero.attrib.currLife);
     }
 
     [Fact]

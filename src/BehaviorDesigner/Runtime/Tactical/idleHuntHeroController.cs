@@ -59,7 +59,8 @@ namespace BehaviorDesigner.Runtime.Tactical
 
         public bool TryAttack()
         {
-            if (idleHeroGameManager.Instance.currAttackMonster != null && CanAttack())
+            // a dead hero throws no more during its death delay
+            if (attrib.currLife > 0 && idleHeroGameManager.Instance.currAttackMonster != null && CanAttack())
             {
                 Attack(idleHeroGameManager.Instance.currAttackMonster.transform.position);
                 return true;
