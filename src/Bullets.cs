@@ -173,10 +173,9 @@ public class Bullets : MonoBehaviour {
         // tan angle = v/s --> angle = Atan(v/s)
         // angle = 180 * ( v/s ) /pi;
 
-        double tempAngle = Math.Atan(verticalSpeed / speed);
         // The nose starts tilted up by this angle and turns at angle/halfTime, so it is level at
         // the apex and tilted down by the same angle on landing.
-        angle = (float)((180 / Math.PI) * tempAngle);//使飞镖角度与P位向量一致 此时可以使飞镖自转角度等于要自旋的角度
+        angle = (float)((180 / Math.PI) * Math.Atan(verticalSpeed / speed));//使飞镖角度与P位向量一致 此时可以使飞镖自转角度等于要自旋的角度
         transform.eulerAngles = new Vector3(-angle, transform.eulerAngles.y, transform.eulerAngles.z);
 
         //计算出来每秒应该改变多少角度

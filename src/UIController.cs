@@ -239,7 +239,7 @@ public class UIController : MonoBehaviour
             // stg3DTime. The progress bar is only right if every living enemy holds exactly one
             // timer. If a sub-level has no enemies, allEnemyNum is 0 and the ratio becomes NaN.
             int alreadyKillNum = allEnemyNum - stg3DTime.time.getTimersCount();
-            float fillValue = (float)alreadyKillNum / (float)allEnemyNum;
+            float fillValue = (float)alreadyKillNum / allEnemyNum;
             //显示敌人数量进度
             gamestateGrp.transform.Find("progrssGrp").gameObject.GetComponent<EnergyBar>().ValueF = fillValue;
             // Each wall level raises the ink capacity by 4%. For example, with baseInkWallNum 100
@@ -312,8 +312,7 @@ public class UIController : MonoBehaviour
     }
     public void clickUpdateBtn(int index) {
         //响应主界面上升级按钮
-        int needMoneyNum = 0;
-        needMoneyNum = idleHeroGameManager.Instance.currLevelUpMoney(index);
+        int needMoneyNum = idleHeroGameManager.Instance.currLevelUpMoney(index);
         if (index == 0)
         {
             // The money is checked and taken before the level-up call, so a failed check changes

@@ -108,9 +108,7 @@ namespace BehaviorDesigner.Runtime.Tactical
         {
             // A zero vector here (target at the hero's own position) makes LookRotation return
             // identity, so the hero snaps to the default facing.
-            Quaternion currRot = Quaternion.LookRotation(targetPosition - transform.position);
-
-            transform.rotation = currRot;
+            transform.rotation = Quaternion.LookRotation(targetPosition - transform.position);
 
             shotSpear();
 
@@ -119,11 +117,9 @@ namespace BehaviorDesigner.Runtime.Tactical
 
         public void Damage(float amount)
         {
-            float damage = amount;
-
             // Life is clamped at zero, so deadStart runs on the hit that reaches zero; later hits
             // also leave life at zero and would run deadStart again.
-            attrib.currLife = Mathf.Max(attrib.currLife - damage, 0);
+            attrib.currLife = Mathf.Max(attrib.currLife - amount, 0);
             
             if(attrib.currLife == 0) { 
                 deadStart();

@@ -161,7 +161,7 @@ namespace BehaviorDesigner.Runtime.Tactical
         void Start()
         {
             bodyParts = GetComponentsInChildren<Rigidbody>();
-            bodyHitPosList = new List<Transform>(); ;
+            bodyHitPosList = new List<Transform>();
             for (int i = 0; i < bodyParts.Length; i++)
             {
                 if (bodyParts[i].gameObject.tag == "animalsBody" || bodyParts[i].gameObject.tag == "animalsHead") {
