@@ -230,14 +230,14 @@ namespace BehaviorDesigner.Runtime.Tactical
         public void bearChangeDir() {
             // Each tick advances 10–25% of the way from oriBurnPos to the centre; lerpT passes 1
             // after about four to ten ticks and Lerp clamps, leaving only the z jitter of ±1.
-            float randomIndex = Random.Range(0.1f, 0.25f);
+            float lerpStep = Random.Range(0.1f, 0.25f);
 
-            lerpT += randomIndex;
+            lerpT += lerpStep;
 
             currDestinationPos = Vector3.Lerp(oriBurnPos, idleHeroGameManager.Instance.mapCenter.position, lerpT);
 
-            float lastIndex = Random.Range(-1f, 1f);
-            currDestinationPos = new Vector3(currDestinationPos.x, currDestinationPos.y, currDestinationPos.z + lastIndex);
+            float zOffset = Random.Range(-1f, 1f);
+            currDestinationPos = new Vector3(currDestinationPos.x, currDestinationPos.y, currDestinationPos.z + zOffset);
             navMeshAgent.SetDestination(currDestinationPos);
         }
 
@@ -483,24 +483,24 @@ namespace BehaviorDesigner.Runtime.Tactical
             idleHeroGameManager.Instance.uiController.refreshGameStatusUI();
         }
 
-        public void spawnTxtEffect(float num, float isHead) {
+        public void spawnTxtEffect(float num, float damagepow) {
             float yOffset = 0.1f;
             Vector3 spawnPos = new Vector3(transform.position.x, transform.position.y + yOffset, transform.position.z);
 
-            Transform estar = null;
+            Transform txtEffect = null;
 
             // Values above 1 show the critical text; 1 or less shows the normal one.
-            if (isHead > 1)
+            if (damagepow > 1)
             {
-                estar = PoolBoss.Spawn(idleHeroGameManager.Instance.monsterDmgCriticalTxtEffect, spawnPos, idleHeroGameManager.Instance.monsterDmgCriticalTxtEffect.rotation);
+                txtEffect = PoolBoss.Spawn(idleHeroGameManager.Instance.monsterDmgCriticalTxtEffect, spawnPos, idleHeroGameManager.Instance.monsterDmgCriticalTxtEffect.rotation);
             }
             else {
-                estar = PoolBoss.Spawn(idleHeroGameManager.Instance.monsterDmgNormalTxtEffect, spawnPos, idleHeroGameManager.Instance.monsterDmgNormalTxtEffect.rotation);
+                txtEffect = PoolBoss.Spawn(idleHeroGameManager.Instance.monsterDmgNormalTxtEffect, spawnPos, idleHeroGameManager.Instance.monsterDmgNormalTxtEffect.rotation);
             }
 
-            estar.position = spawnPos;
+            txtEffect.position = spawnPos;
 
-            estar.gameObject.GetComponent<TextMeshPro>().text = string.Format("{0:N2}", num);
+            txtEffect.gameObject.GetComponent<TextMeshPro>().text = string.Format("{0:N2}", num);
         }
 
         public bool IsAlive()
