@@ -130,7 +130,6 @@ namespace BehaviorDesigner.Runtime.Tactical
         public void victoryStart()
         {
             heroAnimatior.SetBool("attackThrow", false);
-            heroAnimatior.SetBool("attackThrow", false);
             heroAnimatior.SetBool("forwardRun", false);
 
             heroAnimatior.SetBool("victory", true);
@@ -138,7 +137,6 @@ namespace BehaviorDesigner.Runtime.Tactical
         public void runStart()
         {
             heroAnimatior.SetBool("victory", false);
-            heroAnimatior.SetBool("attackThrow", false);
             heroAnimatior.SetBool("attackThrow", false);
 
             heroAnimatior.SetBool("forwardRun", true);
@@ -148,7 +146,6 @@ namespace BehaviorDesigner.Runtime.Tactical
         {
             heroAnimatior.SetBool("victory", false);
             heroAnimatior.SetBool("attackThrow", false);
-            heroAnimatior.SetBool("attackThrow", false);
 
             heroAnimatior.SetBool("forwardRun", false);
         }
@@ -156,7 +153,6 @@ namespace BehaviorDesigner.Runtime.Tactical
         public void deadStart()
         {
             heroAnimatior.SetBool("victory", false);
-            heroAnimatior.SetBool("attackThrow", false);
             heroAnimatior.SetBool("attackThrow", false);
             heroAnimatior.SetBool("forwardRun", false);
 
