@@ -74,7 +74,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J1_mainMenuShowsLevelCoinsAndUpgrades()
+    public void mainMenuShowsLevelCoinsAndUpgrades()
     {
         Assert.Equal("关卡 1-1", text(ui.mainMunGrp, "playButtonBg/playButton/LvelNum"));
         Assert.Equal("0", text(ui.canvasGrp, "coinTxtGrp/moneyNum"));
@@ -90,7 +90,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J2_upgradesTakeTheCostOnlyWhenTheCoinsSuffice()
+    public void upgradesTakeTheCostOnlyWhenTheCoinsSuffice()
     {
         ui.clickUpdateBtn(0);
         Assert.Equal(1, data.wallLevel);
@@ -105,7 +105,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J3_settingsTogglesAreInvertedAndSetTheFlags()
+    public void settingsTogglesAreInvertedAndSetTheFlags()
     {
         Toggle music = ui.musicOptionBtn.GetComponent<Toggle>(), sound = ui.soundOptionBtn.GetComponent<Toggle>(), vibrate = ui.vibrateOptionBtn.GetComponent<Toggle>();
         data.isSoundOn = false;
@@ -129,7 +129,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J4_playPutsHeroesEnemiesAndBossesOnTheField()
+    public void playPutsHeroesEnemiesAndBossesOnTheField()
     {
         playAt(1, 3);
         Assert.False(ui.mainMunGrp.activeSelf);
@@ -144,7 +144,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J5_heroesThrowSpearsAndArrowsWithTheirDamage()
+    public void heroesThrowSpearsAndArrowsWithTheirDamage()
     {
         data.heroLevel = 3;
         playAt(1, 2);
@@ -156,7 +156,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J6_spearsStickInBodiesOnceRestOnTheGroundOrTheirTargetAndGoBackToThePool()
+    public void spearsStickInBodiesOnceRestOnTheGroundOrTheirTargetAndGoBackToThePool()
     {
         idleHuntMonsterController rabbit = rabbitAt(new Vector3(0, 0, 5));
         Bullets hit = throwSpear(new Vector3(0, 1, 0), rabbit.bodyHitPosList[0].position, game.baseMaxPower);
@@ -174,7 +174,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J7_monstersHitTheHeroesUntilTheLoseScreen()
+    public void monstersHitTheHeroesUntilTheLoseScreen()
     {
         game.baseHeroAttack = 0;
         game.heroMaxLifeNum = 30;
@@ -214,7 +214,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J8_aBrickStunsForTheDizzyTimeAndBreaks()
+    public void aBrickStunsForTheDizzyTimeAndBreaks()
     {
         data.dizzyLevel = 5;
         game.currInkWallNum = 50;
@@ -234,7 +234,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J9_killsPayCoinsAndTheLastOneWins()
+    public void killsPayCoinsAndTheLastOneWins()
     {
         playAt(1, 2);
         runUntil(() => ui.resultMenu.activeSelf);
@@ -249,7 +249,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J10_theResultRollsAndContinuePaysIt()
+    public void theResultRollsAndContinuePaysIt()
     {
         playAt(1, 2);
         runUntil(() => ui.resultMenu.activeSelf);
@@ -274,7 +274,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J11_aFullFuryMeterStartsRageUntilItDrains()
+    public void aFullFuryMeterStartsRageUntilItDrains()
     {
         playAt(1, 2);
         runUntil(() => game.currMonsterList.Count > 0);
@@ -294,7 +294,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J12_powerChargeFillsRedYellowGreen()
+    public void powerChargeFillsRedYellowGreen()
     {
         game.clickPlayBtn();
         ui.startRaisePower();
@@ -312,7 +312,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J13_theFirstLevelTutorial()
+    public void theFirstLevelTutorial()
     {
         game.clickPlayBtn();
         run(1);
@@ -343,7 +343,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J14_smallCalls()
+    public void smallCalls()
     {
         playAt(1, 2);
         runUntil(() => Object.FindObjectsOfType<TextMeshPro>().Length > 0);
