@@ -198,7 +198,7 @@ namespace BehaviorDesigner.Runtime.Tactical
             // Within 1.5 units of the map centre the monster switches from running to the centre
             // to chasing a hero, checked every frame; a dead monster attacks no more during its
             // death delay.
-            if (currentHealth > 0 && Vector3.Distance(transform.position, idleHeroGameManager.Instance.mapCenter.position) < 1.5f)
+            if (IsAlive() && Vector3.Distance(transform.position, idleHeroGameManager.Instance.mapCenter.position) < 1.5f)
             {
                 findAtkHero();
             }
